@@ -249,6 +249,26 @@ namespace htmlsnap2Net {
     }
 
     /// <summary>
+    /// The coclass interface: `new CHtmlSnap()` creates CHtmlSnapClass through COM activation.
+    /// </summary>
+    [Guid("7EFF9499-6361-4B45-8BAC-41BBABF5CA54")]
+    [CoClass(typeof(CHtmlSnapClass))]
+    [ComImport]
+    public interface CHtmlSnap : IHtmlSnap, _IHtmlSnapEvents_Event {
+    }
+
+    /// <summary>
+    /// The managed events of _IHtmlSnapEvents, wired to the native source by the event provider.
+    /// </summary>
+    [ComEventInterface(typeof(_IHtmlSnapEvents), typeof(_IHtmlSnapEvents_EventProvider))]
+    [ComVisible(false)]
+    public interface _IHtmlSnapEvents_Event {
+        event _IHtmlSnapEvents_OnStatusEventHandler OnStatus;
+
+        event _IHtmlSnapEvents_OnProgressEventHandler OnProgress;
+    }
+
+    /// <summary>
     /// The event source is dispatch-only, so the native side invokes these by DispId alone. Method
     /// order here does not matter, but the DispIds and parameter types must match what the
     /// component fires.
@@ -271,15 +291,13 @@ namespace htmlsnap2Net {
     /// These delegates mirror the event methods one for one. Their parameter lists must stay
     /// identical to OnProgress and OnStatus so handlers can be bound to the events.
     /// </summary>
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void _IHtmlSnapEvents_OnProgressEventHandler([In] int nPos);
 
     /// <summary>
-    /// ComVisible(false) and FHidden keep these managed-only delegate types out of anything
+    /// ComVisible(false) keeps these managed-only delegate types out of anything
     /// exported back to COM.
     /// </summary>
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void _IHtmlSnapEvents_OnStatusEventHandler([In][MarshalAs(UnmanagedType.BStr)] string strStatus, [In] HTMLSNAPSTATUS nCode);
 }

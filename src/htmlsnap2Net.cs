@@ -195,6 +195,44 @@ namespace htmlsnap2Net {
       this.m_ConnectionPointContainer = ((System.Runtime.InteropServices.UCOMIConnectionPointContainer)(container));
     }
     
+    event _IHtmlSnapEvents_OnStatusEventHandler _IHtmlSnapEvents_Event.OnStatus {
+      add {
+        this.add_OnStatus(value);
+      }
+      remove {
+        this.remove_OnStatus(value);
+      }
+    }
+    
+    event _IHtmlSnapEvents_OnProgressEventHandler _IHtmlSnapEvents_Event.OnProgress {
+      add {
+        this.add_OnProgress(value);
+      }
+      remove {
+        this.remove_OnProgress(value);
+      }
+    }
+    
+    /// <summary>
+    /// Unadvises every sink still held and releases the connection point.
+    /// </summary>
+    public void Finalize() {
+      System.Threading.Monitor.Enter(this);
+      try {
+        if ((this.m_ConnectionPoint != null)) {
+          for (int index = 0; (index < this.m_aEventSinkHelpers.Count); index = (index + 1)) {
+            this.m_ConnectionPoint.Unadvise(((_IHtmlSnapEvents_SinkHelper)(this.m_aEventSinkHelpers[index])).m_dwCookie);
+          }
+          System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+          this.m_ConnectionPoint = null;
+          this.m_aEventSinkHelpers = null;
+        }
+      }
+      finally {
+        System.Threading.Monitor.Exit(this);
+      }
+    }
+    
     public void Dispose() {
       this.Finalize();
       System.GC.SuppressFinalize(this);
@@ -211,6 +249,12 @@ namespace htmlsnap2Net {
   [System.Runtime.InteropServices.GuidAttribute("ADF55FB4-E4A0-47C8-A7B4-89C7328A9AB5")]
   [System.Runtime.InteropServices.ComImportAttribute()]
   public class CHtmlSnapClass : IHtmlSnap, CHtmlSnap, _IHtmlSnapEvents_Event {
+    
+    [method: System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+    public virtual extern event _IHtmlSnapEvents_OnStatusEventHandler OnStatus;
+    
+    [method: System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+    public virtual extern event _IHtmlSnapEvents_OnProgressEventHandler OnProgress;
     
     /// <summary>
     /// The bodies of these extern members are supplied by the runtime, which forwards each call to
