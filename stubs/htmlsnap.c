@@ -294,12 +294,12 @@ static void status(Snap *s, const char *msg, int code)
 /* ---- snapping ---- */
 
 /* html: the page, taken; NULL when navigation failed. file: where to save, or NULL. */
+static HRESULT Clear(Snap *s);
+
 static void snap(Snap *s, char *html, const char *file)
 {
-    free(s->page);
-    free(s->img.px);
+    Clear(s);
     s->page = html;
-    s->img = (Img){0, 0, NULL};
     if (!html && !s->force) {
         s->err = ERR_NAVIGATE;
         status(s, "Navigation failed", ERR_NAVIGATE);
@@ -510,44 +510,40 @@ static HRESULT Clear(Snap *s)
     return S_OK;
 }
 
-static HRESULT GetThumbImageBytes(Snap *s, BSTR format, int cx, int cy, int keep, VARIANT *v);
-
 /* The image encoded as format, in a VT_ARRAY | VT_UI1 VARIANT; VT_EMPTY when no image is held. */
-static HRESULT imagebytes(Snap *s, const Img *im, const char *fmt, VARIANT *v)
+static HRESULT imagebytes(Snap *s, const Img *im, BSTR format, VARIANT *v)
 {
-    char *buf;
+    char *fmt = format ? utf8(format) : NULL, *buf;
     size_t n;
+    if (!fmt || !known(fmt)) {
+        free(fmt);
+        return E_INVALIDARG;
+    }
     memset(v, 0, sizeof *v);
-    if (!im->px) return S_OK;
-    FILE *f = open_memstream(&buf, &n);
-    encode(s, im, fmt, f);
-    fclose(f);
-    SAFEARRAY *sa = calloc(1, sizeof *sa);
-    sa->cDims = 1;
-    sa->cbElements = 1;
-    sa->pvData = buf;
-    sa->cElements = n;
-    v->vt = VT_ARRAY | VT_UI1;
-    v->val = sa;
+    if (im->px) {
+        FILE *f = open_memstream(&buf, &n);
+        encode(s, im, fmt, f);
+        fclose(f);
+        SAFEARRAY *sa = calloc(1, sizeof *sa);
+        sa->cDims = 1;
+        sa->cbElements = 1;
+        sa->pvData = buf;
+        sa->cElements = n;
+        v->vt = VT_ARRAY | VT_UI1;
+        v->val = sa;
+    }
+    free(fmt);
     return S_OK;
 }
 
-static HRESULT GetImageBytes(Snap *s, BSTR format, VARIANT *v)
-{
-    return GetThumbImageBytes(s, format, 0, 0, -1, v);
-}
+static HRESULT GetImageBytes(Snap *s, BSTR format, VARIANT *v) { return imagebytes(s, &s->img, format, v); }
 
-/* keep -1: the held image itself, not a thumbnail */
 static HRESULT GetThumbImageBytes(Snap *s, BSTR format, int cx, int cy, int keep, VARIANT *v)
 {
-    char *fmt = format ? utf8(format) : NULL;
-    HRESULT hr = E_INVALIDARG;
-    if (fmt && known(fmt) && (keep < 0 || (cx > 0 && cy > 0))) {
-        Img t = s->img.px && keep >= 0 ? thumb(&s->img, cx, cy, keep) : s->img;
-        hr = imagebytes(s, &t, fmt, v);
-        if (t.px != s->img.px) free(t.px);
-    }
-    free(fmt);
+    if (cx < 1 || cy < 1) return E_INVALIDARG;
+    Img t = s->img.px ? thumb(&s->img, cx, cy, keep) : s->img;
+    HRESULT hr = imagebytes(s, &t, format, v);
+    free(t.px != s->img.px ? t.px : NULL);
     return hr;
 }
 
