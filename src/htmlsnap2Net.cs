@@ -110,6 +110,10 @@ namespace htmlsnap2Net {
     public void remove_OnProgress(_IHtmlSnapEvents_OnProgressEventHandler handler) {
       System.Threading.Monitor.Enter(this);
       try {
+        // With no handler left the list is null, and there is nothing to remove.
+        if ((this.m_aEventSinkHelpers == null)) {
+          return;
+        }
         int count = this.m_aEventSinkHelpers.Count;
         // The count is read once before the loop. This is sound because the loop breaks right
         // after the single RemoveAt.
@@ -165,6 +169,9 @@ namespace htmlsnap2Net {
     public void remove_OnStatus(_IHtmlSnapEvents_OnStatusEventHandler handler) {
       System.Threading.Monitor.Enter(this);
       try {
+        if ((this.m_aEventSinkHelpers == null)) {
+          return;
+        }
         int count = this.m_aEventSinkHelpers.Count;
         for (int index = 0; (index < count); index = (index + 1)) {
           _IHtmlSnapEvents_SinkHelper helper = ((_IHtmlSnapEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));

@@ -69,6 +69,7 @@ public class SnapTests : TestBase {
   [Fact]
   public void EventProviderKeepsItsSubscriptionRules() {
     Events();
+    events.OnStatus -= Status("none yet");
     var twice = Progress("twice");
     events.OnProgress += twice;
     events.OnProgress += twice;
@@ -77,6 +78,7 @@ public class SnapTests : TestBase {
     snap.SnapHtmlString("<p>x</p>", File("a.png"));
     Assert.Equal(new[] { "twice progress 0", "twice progress 100" }, log);
     log.Clear();
+    events.OnProgress -= twice;
     events.OnProgress -= twice;
     snap.SnapHtmlString("<p>x</p>", File("a.png"));
     Assert.Empty(log);
