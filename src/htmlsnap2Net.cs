@@ -19,16 +19,16 @@ namespace htmlsnap2Net {
     
     public _IHtmlSnapEvents_OnStatusEventHandler m_OnStatusDelegate;
     
-    public void OnProgress(int a) {
+    public void OnProgress(int nPos) {
       if ((this.m_OnProgressDelegate != null)) {
-        this.m_OnProgressDelegate(a);
+        this.m_OnProgressDelegate(nPos);
         return;
       }
     }
     
-    public void OnStatus(string a, HTMLSNAPSTATUS b) {
+    public void OnStatus(string strStatus, HTMLSNAPSTATUS nCode) {
       if ((this.m_OnStatusDelegate != null)) {
-        this.m_OnStatusDelegate(a, b);
+        this.m_OnStatusDelegate(strStatus, nCode);
         return;
       }
     }
