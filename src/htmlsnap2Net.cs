@@ -59,28 +59,10 @@ namespace htmlsnap2Net {
     /// </summary>
     private void Init() {
       // Interface id of the event source interface to look up in the container.
-      System.Guid g = new System.Guid(new byte[] {
-                135, 
-                110, 
-                180, 
-                145, 
-                190, 
-                76, 
-                29, 
-                76, 
-                190, 
-                172, 
-                81, 
-                52, 
-                43, 
-                226, 
-                178, 
-                225});
-      System.Runtime.InteropServices.UCOMIConnectionPoint tmpConnectionPoint = null;
+      System.Guid g = typeof(_IHtmlSnapEvents).GUID;
       // Returns the connection point for that interface. The list is created here rather than in
       // the constructor, so it exists only while a connection point is held.
-      this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out tmpConnectionPoint);
-      this.m_ConnectionPoint = ((System.Runtime.InteropServices.UCOMIConnectionPoint)(tmpConnectionPoint));
+      this.m_ConnectionPointContainer.FindConnectionPoint(ref g, out this.m_ConnectionPoint);
       this.m_aEventSinkHelpers = new System.Collections.ArrayList();
     }
     
