@@ -75,12 +75,10 @@ namespace htmlsnap2Net {
         // Each handler gets its own sink. The native side calls every advised sink, and the sink
         // forwards only to the one delegate it carries.
         _IHtmlSnapEvents_SinkHelper helper = new _IHtmlSnapEvents_SinkHelper();
-        int cookie = 0;
         // Advise must succeed before the helper is recorded. If it throws, nothing is added, and
         // the finally block still releases the lock.
-        this.m_ConnectionPoint.Advise(helper, out cookie);
         // The cookie is the only way to detach this sink later, so it is stored on the helper.
-        helper.m_dwCookie = cookie;
+        this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
         helper.m_OnProgressDelegate = handler;
         this.m_aEventSinkHelpers.Add(helper);
       }
@@ -134,9 +132,7 @@ namespace htmlsnap2Net {
           Init();
         }
         _IHtmlSnapEvents_SinkHelper helper = new _IHtmlSnapEvents_SinkHelper();
-        int cookie = 0;
-        this.m_ConnectionPoint.Advise(helper, out cookie);
-        helper.m_dwCookie = cookie;
+        this.m_ConnectionPoint.Advise(helper, out helper.m_dwCookie);
         helper.m_OnStatusDelegate = handler;
         this.m_aEventSinkHelpers.Add(helper);
       }
